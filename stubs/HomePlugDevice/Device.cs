@@ -141,7 +141,7 @@ namespace HomePlugDevice
             Put(nvm, 0, 1, 4);
             Put(nvm, 4, (uint)size, 4);
             Put(nvm, 8, Checksum(nvm, 16, size), 4);
-            Put(nvm, 12, ~Checksum(nvm, 0, 12), 4);
+            Put(nvm, 12, Checksum(nvm, 0, 12), 4);
             return nvm;
         }
 

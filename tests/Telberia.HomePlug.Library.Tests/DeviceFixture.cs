@@ -18,8 +18,27 @@ namespace Telberia.HomePlug.Library.Tests
         public DeviceFixture()
         {
             Device.RebootMilliseconds = 1500;
+            Device.Stations.Add(new Station { Mac = new byte[] { 0x00, 0xB0, 0x52, 0x00, 0x00, 0x22 }, Tei = 2, TxRate = 80, RxRate = 70, DevicePassword = "REMOTEDEVICE1" });
+            Device.Stations.Add(new Station { Mac = new byte[] { 0x00, 0xB0, 0x52, 0x00, 0x00, 0x33 }, Tei = 3, TxRate = 120, RxRate = 110, DevicePassword = "REMOTEDEVICE2" });
+            Device.Stations[0].Bridged.Add(new byte[] { 0x00, 0x11, 0x22, 0x33, 0x44, 0x55 });
+            Device.Stations[1].Bridged.Add(new byte[] { 0x00, 0x11, 0x22, 0x33, 0x44, 0x66 });
+            Device.Stations[1].Bridged.Add(new byte[] { 0x00, 0x11, 0x22, 0x33, 0x44, 0x77 });
             Device.Start("lo");
             Loopback = new ProxyDataController().getAllNIC().NIC.First(nic => nic.name == "lo");
+        }
+
+        public ProxyDataController Open()
+        {
+            ProxyDataController proxy = new ProxyDataController();
+            Assert.True(proxy.openHP(Loopback));
+            return proxy;
+        }
+
+        public static string WriteFile(byte[] data)
+        {
+            string path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(path, data);
+            return path;
         }
 
         public void Dispose()
