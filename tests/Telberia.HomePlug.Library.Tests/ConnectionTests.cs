@@ -22,6 +22,7 @@ namespace Telberia.HomePlug.Library.Tests
             Assert.Contains(nics.NIC, nic => nic.name == "lo" && nic.description == "lo");
         }
 
+        // as the poll thread runs get_Device_MAC and get_fw_version
         [Fact]
         public void DeviceMacAndFirmwareVersionOfTheAdapter()
         {
@@ -29,6 +30,8 @@ namespace Telberia.HomePlug.Library.Tests
             string mac = null, version = null;
             Assert.True(proxy.openHP(fixture.Loopback));
             Assert.True(proxy.getDeviceMAC(ref mac));
+            proxy.Close();
+            Assert.True(proxy.openHP(fixture.Loopback));
             Assert.True(proxy.HPGetHFID(ref version));
             proxy.Close();
             Assert.Equal("00:B0:52:12:34:56", mac);
