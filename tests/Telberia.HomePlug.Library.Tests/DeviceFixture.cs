@@ -22,7 +22,10 @@ namespace Telberia.HomePlug.Library.Tests
             Device.Stations.Add(new Station { Mac = new byte[] { 0x00, 0xB0, 0x52, 0x00, 0x00, 0x33 }, Tei = 3, TxRate = 120, RxRate = 110, DevicePassword = "REMOTEDEVICE2" });
             Device.Stations[0].Bridged.Add(new byte[] { 0x00, 0x11, 0x22, 0x33, 0x44, 0x55 });
             Device.Stations[1].Bridged.Add(new byte[] { 0x00, 0x11, 0x22, 0x33, 0x44, 0x66 });
-            Device.Stations[1].Bridged.Add(new byte[] { 0x00, 0x11, 0x22, 0x33, 0x44, 0x77 });
+            for (byte host = 0x77; host <= 0xAA; host += 0x11)
+            {   // more hosts behind it than the four a station record holds
+                Device.Stations[1].Bridged.Add(new byte[] { 0x00, 0x11, 0x22, 0x33, 0x44, host });
+            }
             Device.Start("lo");
             Loopback = new ProxyDataController().getAllNIC().NIC.First(nic => nic.name == "lo");
         }

@@ -77,7 +77,7 @@ namespace Telberia.HomePlug.Library.Tests
             Assert.True(info.success);
             Assert.Equal(2, info.stationCount);
             Assert.Equal("00:B0:52:00:00:22   TEI 2   TX 80 Mbit/s   RX 70 Mbit/s   00:11:22:33:44:55", info.stations[0].ToString());
-            Assert.Equal("00:B0:52:00:00:33   TEI 3   TX 120 Mbit/s   RX 110 Mbit/s   00:11:22:33:44:66, 00:11:22:33:44:77", info.stations[1].ToString());
+            Assert.Equal("00:B0:52:00:00:33   TEI 3   TX 120 Mbit/s   RX 110 Mbit/s   00:11:22:33:44:66, 00:11:22:33:44:77, 00:11:22:33:44:88, 00:11:22:33:44:99", info.stations[1].ToString());
         }
     }
 }

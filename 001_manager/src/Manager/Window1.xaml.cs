@@ -136,6 +136,7 @@ namespace Telberia.HomePlug.Device.Manager
 			bool? DialogResult = dlg.ShowDialog( this );
 			if( DialogResult == false || DialogResult == null )
 			{	// user cancelled dialog
+				PollCont.Set();
 				return;
 			}
             string pibPath = dlg.FileName;
@@ -143,6 +144,7 @@ namespace Telberia.HomePlug.Device.Manager
 			if( !Proxy.HPCheckPIBFile( pibPath ) )
 			{	// not valid file, hpck fail
 				System.Windows.MessageBox.Show(Culture.Message.NotValidPIBFile);
+				PollCont.Set();
 				return;
 			}
 
@@ -154,6 +156,7 @@ namespace Telberia.HomePlug.Device.Manager
 
 			if( DialogResult == false || DialogResult == null)
 			{	// user cancelled dialog
+				PollCont.Set();
 				return;
 			}
 			string nvmPath = dlg.FileName;
@@ -161,6 +164,7 @@ namespace Telberia.HomePlug.Device.Manager
 			if( !Proxy.HPCheckNVMFile( nvmPath ) )
 			{	// not valid file, hpck fail
 				System.Windows.MessageBox.Show(Culture.Message.NotValidNVMFile);
+				PollCont.Set();
 				return;
 			}
 
@@ -547,7 +551,7 @@ namespace Telberia.HomePlug.Device.Manager
 			{
 				System.Windows.MessageBox.Show(Culture.Message.PushbuttonError);
 			}
-			if(comboBoxPushButton.SelectedIndex==1)
+			if(success && comboBoxPushButton.SelectedIndex==1)
 			{
 				if( !Proxy.HPWaitForReboot() )
 				{
@@ -843,6 +847,11 @@ namespace Telberia.HomePlug.Device.Manager
 			qosData.PriorityTTL[2] = data.CA2;
 			qosData.PriorityTTL[3] = data.CA3;
             int i;
+            if (VLANGroupColl.Count < 8 || TOSGroupColl.Count < 8)
+            {	// the QoS settings were never read
+                System.Windows.MessageBox.Show(Culture.Message.WritePIBError);
+                return false;
+            }
             for (i = 0; i < 8; i++)
             {
                 qosData.VLANPriority[i] = EnumToInt(VLANGroupColl[i].CAP);
@@ -862,7 +871,7 @@ namespace Telberia.HomePlug.Device.Manager
 			return bSuccess;
 		}
 
-		private void FlashPIB()
+		private bool FlashPIB()
 		{
 			bool success;
 			int status = 0;
@@ -883,7 +892,7 @@ namespace Telberia.HomePlug.Device.Manager
 			{
 				System.Windows.MessageBox.Show(Culture.Message.FlashPIBError);
 			}
-
+			return success;
 		}
 		#endregion
 		#region QoS Events
@@ -896,8 +905,8 @@ namespace Telberia.HomePlug.Device.Manager
 				PollCont.Set();
 				return;
 			}
-			FlashPIB(); 
-			System.Windows.MessageBox.Show(Culture.Message.SettingsApplied);
+			if (FlashPIB())
+				System.Windows.MessageBox.Show(Culture.Message.SettingsApplied);
 			PollCont.Set();
 			bNeedRefreshQoSOptions = true;
 			// EO method buttonQoSApply_Click

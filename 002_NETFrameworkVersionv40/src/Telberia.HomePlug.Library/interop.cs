@@ -1595,7 +1595,7 @@ internal partial class Module1 {
         {
             num1 = *(((byte*)vs_bridge_infoPtr1) + 4);
             *((int*)((byte*)stationGUI + 104)) = num1;
-            for (num2 = 0; num2 < num1; num2 = num2 + 1)
+            for (num2 = 0; (num2 < num1) && (num2 < 4); num2 = num2 + 1)
             {
                 Module1.hexdecode((((byte*)vs_bridge_infoPtr1) + 5 + num2 * 6), 6, ((sbyte*)((byte*)stationGUI + 24 + num2 * 18)), 0x12);
             }
