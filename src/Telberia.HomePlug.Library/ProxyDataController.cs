@@ -197,11 +197,11 @@ namespace Telberia.HomePlug.Library
                 uint chunk = Math.Min(Module1.PibChunk, length - offset);
                 if (pib)
                 {
-                    Module1.QueueFileRead(protocol, file, chunk, offset);
+                    Module1.QueuePibWrite(protocol, file, chunk, offset);
                 }
                 else
                 {
-                    Module1.QueueFileWrite(protocol, file, chunk, offset);
+                    Module1.QueueNvmWrite(protocol, file, chunk, offset);
                 }
                 written = Module1.TryWritePib(protocol, chunk, offset);
                 Module1.FreeProtocolBuffer((AbstractProtocol*)protocol);
@@ -221,7 +221,7 @@ namespace Telberia.HomePlug.Library
             bool written = WriteFile(path, false);
             if (written && configsec)
             {
-                Module1.BuildNvmReadRequest(protocol, true);
+                Module1.BuildFlashNvmRequest(protocol, true);
             }
             return written;
         }
@@ -339,7 +339,7 @@ namespace Telberia.HomePlug.Library
             bool written = WritePib(pib);
             if (written && configsec)
             {
-                Module1.BuildNvmWriteRequest(protocol, true);
+                Module1.BuildFlashPibRequest(protocol, true);
             }
             return written;
         }
@@ -361,7 +361,7 @@ namespace Telberia.HomePlug.Library
         {
             if (protocol != null)
             {
-                Module1.BuildNvmReadRequest(protocol, false);
+                Module1.BuildFlashNvmRequest(protocol, false);
             }
             return Confirm(ref status);
         }
@@ -370,7 +370,7 @@ namespace Telberia.HomePlug.Library
         {
             if (protocol != null)
             {
-                Module1.BuildNvmWriteRequest(protocol, false);
+                Module1.BuildFlashPibRequest(protocol, false);
             }
             return Confirm(ref status);
         }
@@ -392,7 +392,7 @@ namespace Telberia.HomePlug.Library
             }
             if (*((int*)((byte*)protocol + 1556)) == 0)
             {
-                Module1.BuildNvmWriteRequest(protocol, true);
+                Module1.BuildFlashPibRequest(protocol, true);
             }
             Module1.BuildEmessageRequest(protocol, key);
             Module1.DeleteArray((void*)*((int*)((byte*)protocol + 1556)));
@@ -409,7 +409,7 @@ namespace Telberia.HomePlug.Library
             int status = 0;
             if (protocol != null)
             {
-                Module1.BuildVersionRequest(protocol);
+                Module1.BuildFactoryDefaultsRequest(protocol);
             }
             return Confirm(ref status);
         }
@@ -447,7 +447,7 @@ namespace Telberia.HomePlug.Library
             bool written = WritePib(pib);
             if (written)
             {
-                Module1.BuildNvmWriteRequest(protocol, true);
+                Module1.BuildFlashPibRequest(protocol, true);
             }
             return written;
         }

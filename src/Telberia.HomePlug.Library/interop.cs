@@ -1126,14 +1126,14 @@ internal partial class Module1 {
         return ptr1;
     }
 
-    internal static unsafe void* DeleteWinPcap(WinPcap* keytool, uint flags)
+    internal static unsafe void* DeleteWinPcap(WinPcap* pthis, uint flags)
     {
-        Module1.ResetWinPcap(keytool);
+        Module1.ResetWinPcap(pthis);
         if ((flags & 1) != 0)
         {
-            Module1.delete(((void*)keytool));
+            Module1.delete(((void*)pthis));
         }
-        void* ptr1 = ((void*)keytool);
+        void* ptr1 = ((void*)pthis);
         return ptr1;
     }
 
@@ -1224,12 +1224,12 @@ internal partial class Module1 {
         *((int*)((byte*)requestPtr1 + 24)) = 0;
     }
 
-    internal static unsafe void QueueFileRead(HomePlugProtocol* pthis, int file, uint length, uint offset)
+    internal static unsafe void QueuePibWrite(HomePlugProtocol* pthis, int file, uint length, uint offset)
     {
         Module1.QueueFileOperation(pthis, 2, file, length, offset);
     }
 
-    internal static unsafe void QueueFileWrite(HomePlugProtocol* pthis, int file, uint length, uint offset)
+    internal static unsafe void QueueNvmWrite(HomePlugProtocol* pthis, int file, uint length, uint offset)
     {
         Module1.QueueFileOperation(pthis, 1, file, length, offset);
     }
@@ -1241,7 +1241,7 @@ internal partial class Module1 {
         return flag1;
     }
 
-    internal static unsafe void BuildNvmReadRequest(HomePlugProtocol* pthis, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bRaw)
+    internal static unsafe void BuildFlashNvmRequest(HomePlugProtocol* pthis, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bRaw)
     {
         *((short*)((byte*)pthis + 1536)) = 0x15;
         Module1.memset((void*)(*((int*)((byte*)pthis + 1544)) + 0x14), 0, 0x5e4);
@@ -1297,7 +1297,7 @@ internal partial class Module1 {
         *((sbyte*)((byte*)ms_pb_enc_requestPtr1 + 17)) = ((sbyte)((int)pb));
     }
 
-    internal static unsafe void BuildVersionRequest(HomePlugProtocol* pthis)
+    internal static unsafe void BuildFactoryDefaultsRequest(HomePlugProtocol* pthis)
     {
         *((short*)((byte*)pthis + 1536)) = 0x15;
         Module1.memset((void*)(*((int*)((byte*)pthis + 1544)) + 0x14), 0, 0x5e4);
@@ -1474,7 +1474,7 @@ internal partial class Module1 {
         return flag1;
     }
 
-    internal static unsafe void BuildNvmWriteRequest(HomePlugProtocol* pthis, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bRaw)
+    internal static unsafe void BuildFlashPibRequest(HomePlugProtocol* pthis, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bRaw)
     {
         *((short*)((byte*)pthis + 1536)) = 0x15;
         Module1.memset((void*)(*((int*)((byte*)pthis + 1544)) + 0x14), 0, 0x5e4);
