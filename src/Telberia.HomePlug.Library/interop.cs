@@ -661,10 +661,9 @@ internal partial class Module1 {
                 Module1.UninitializeDefaultDomain();
             }
         }
-        catch (System.Exception obj1)
+        catch (System.Exception exception)
         {
-            System.Exception exception3 = obj1;
-            Module1.ThrowNestedModuleLoadException(innerException, exception3);
+            Module1.ThrowNestedModuleLoadException(innerException, exception);
         }
         catch
         {
@@ -692,14 +691,13 @@ internal partial class Module1 {
             }
             Module1.InitializeLanguageSupport(c);
         }
-        catch (System.Exception obj1)
+        catch (System.Exception exception)
         {
-            System.Exception exception11 = obj1;
             if (flag1)
             {
-                Module1.ReleaseAfterFailure(c, exception11);
+                Module1.ReleaseAfterFailure(c, exception);
             }
-            Module1.ThrowModuleLoadException(Module1.GetGcHandleMessage((NativeHandleSlot*)c), exception11);
+            Module1.ThrowModuleLoadException(Module1.GetGcHandleMessage((NativeHandleSlot*)c), exception);
         }
         catch
         {
@@ -763,14 +761,12 @@ internal partial class Module1 {
 
     internal static unsafe sbyte* GetLogicErrorWhat(Standard.logic_error* p)
     {
-        sbyte* num1 = Module1.GetScopedBufferText((Standard.ScopedBuffer*)((byte*)p + 12));
-        return num1;
+        return Module1.GetScopedBufferText((Standard.ScopedBuffer*)((byte*)p + 12));
     }
 
     internal static unsafe sbyte* GetRuntimeErrorWhat(Standard.runtime_error* p)
     {
-        sbyte* num1 = Module1.GetScopedBufferText((Standard.ScopedBuffer*)((byte*)p + 12));
-        return num1;
+        return Module1.GetScopedBufferText((Standard.ScopedBuffer*)((byte*)p + 12));
     }
 
     internal static unsafe void _AtModuleExit_m(delegate*<void> pf)
@@ -826,9 +822,9 @@ internal partial class Module1 {
         Module1.ReleaseFacetNode(pthis);
         if ((flags & 1) != 0)
         {
-            Module1.delete(((void*)pthis));
+            Module1.delete(pthis);
         }
-        return ((void*)pthis);
+        return pthis;
     }
 
     internal static unsafe void RegisterFacet(Standard.locale.facet* _Facptr)
@@ -977,29 +973,24 @@ internal partial class Module1 {
     [System.Diagnostics.DebuggerStepThrough()]
     internal static unsafe int _initatexit_m()
     {
-        int num1;
-        bool flag1 = true;
-        if (Module1.EnsureAndCheckHandle() == flag1)
+        if (Module1.EnsureAndCheckHandle())
         {
             System.IntPtr ptr1 = System.Runtime.InteropServices.Marshal.AllocHGlobal(0x80);
-            Module1.__onexitbegin_m = ((delegate*<void>*)Module1._encode_pointer(((void*)ptr1)));
+            Module1.__onexitbegin_m = (delegate*<void>*)Module1._encode_pointer((void*)ptr1);
             Module1.__onexitend_m = Module1.__onexitbegin_m;
             Module1.__exit_list_size = 32;
-            num1 = 1;
-            return num1;
+            return 1;
         }
-        num1 = 0;
-        return num1;
+        return 0;
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool flag1 = true;
-        if (Module1.EnsureAndCheckHandle() == flag1)
+        if (Module1.EnsureAndCheckHandle())
         {
             System.IntPtr ptr1 = System.Runtime.InteropServices.Marshal.AllocHGlobal(0x80);
-            Module1.__onexitbegin_app_domain = ((delegate*<void>*)Module1._encode_pointer(((void*)ptr1)));
+            Module1.__onexitbegin_app_domain = (delegate*<void>*)Module1._encode_pointer((void*)ptr1);
             Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
             Module1.__exit_list_size_app_domain = 32;
         }
@@ -1043,24 +1034,19 @@ internal partial class Module1 {
 
     internal static uint HexDigitValue(uint c)
     {
-        uint num1;
         if (c > 0x2F && c < 0x3A)
         {
-            num1 = ((uint)(c - 48));
-            return num1;
+            return c - 48;
         }
         if (c > 0x40 && c < 0x5B)
         {
-            num1 = ((uint)((c - 65) + 10));
-            return num1;
+            return c - 65 + 10;
         }
         if (c > 0x60 && c < 0x7B)
         {
-            num1 = ((uint)((c - 97) + 10));
-            return num1;
+            return c - 97 + 10;
         }
-        num1 = ((uint)255);
-        return num1;
+        return 255;
     }
 
     internal static unsafe uint hexencode(void* memory, uint extent, sbyte* @string)
@@ -1087,7 +1073,7 @@ internal partial class Module1 {
                     complete = true;
                     break;
                 }
-                digit = Module1.HexDigitValue((uint)(*@string));
+                digit = Module1.HexDigitValue((uint)*@string);
                 if (digit >= radix)
                 {
                     break;
@@ -1120,10 +1106,9 @@ internal partial class Module1 {
         Module1.ReleaseNicData(data);
         if ((flags & 1) != 0)
         {
-            Module1.delete(((void*)data));
+            Module1.delete(data);
         }
-        void* ptr1 = ((void*)data);
-        return ptr1;
+        return data;
     }
 
     internal static unsafe void* DeleteWinPcap(WinPcap* pthis, uint flags)
@@ -1131,10 +1116,9 @@ internal partial class Module1 {
         Module1.ResetWinPcap(pthis);
         if ((flags & 1) != 0)
         {
-            Module1.delete(((void*)pthis));
+            Module1.delete(pthis);
         }
-        void* ptr1 = ((void*)pthis);
-        return ptr1;
+        return pthis;
     }
 
     internal static unsafe void* DeleteAbstractProtocol(AbstractProtocol* pthis, uint flags)
@@ -1142,9 +1126,9 @@ internal partial class Module1 {
         Module1.ResetProtocolState(pthis);
         if ((flags & 1) != 0)
         {
-            Module1.delete(((void*)pthis));
+            Module1.delete(pthis);
         }
-        return ((void*)pthis);
+        return pthis;
     }
 
     internal static unsafe hpavkey_local* InitHpavKey(hpavkey_local* pthis)
@@ -1160,8 +1144,7 @@ internal partial class Module1 {
 
     internal static unsafe sbyte* strstr(sbyte* _Str, sbyte* _SubStr)
     {
-        sbyte* num1 = Module1.FindSubstring(_Str, _SubStr);
-        return num1;
+        return Module1.FindSubstring(_Str, _SubStr);
     }
 
     internal static unsafe WinPcap* InitWinPcap(WinPcap* pthis)
@@ -1178,7 +1161,7 @@ internal partial class Module1 {
     {
         if (*((int*)pthis) != 0)
         {
-            Module1.pcap_close(((pcap*)(*((int*)pthis))));
+            Module1.pcap_close((pcap*)*((int*)pthis));
         }
         *((int*)pthis) = 0;
     }
@@ -1191,26 +1174,24 @@ internal partial class Module1 {
 
     internal static unsafe uint checksum_32(void* memory, uint extent, uint checksum)
     {
-        uint* numPtr1 = (uint*)memory;
+        uint* word = (uint*)memory;
         while (extent >= 4)
         {
-            checksum = checksum ^ *numPtr1;
+            checksum = checksum ^ *word;
             extent = extent - 4;
-            numPtr1 = numPtr1 + 1;
+            word = word + 1;
         }
-        uint num1 = ~checksum;
-        return num1;
+        return ~checksum;
     }
 
     internal static unsafe long GetTime64(long* _Time)
     {
-        long num1 = Module1._time64(_Time);
-        return num1;
+        return Module1._time64(_Time);
     }
 
     internal static unsafe void ResetHomePlugProtocol(HomePlugProtocol* pthis)
     {
-        Module1.ResetProtocolState(((AbstractProtocol*)pthis));
+        Module1.ResetProtocolState((AbstractProtocol*)pthis);
     }
 
     internal static unsafe void BuildReadModRequest(HomePlugProtocol* pthis)
@@ -1237,8 +1218,7 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool TryReadPib(HomePlugProtocol* pthis, uint length, uint offset)
     {
-        bool flag1 = Module1.ExchangePib(pthis, length, offset);
-        return flag1;
+        return Module1.ExchangePib(pthis, length, offset);
     }
 
     internal static unsafe void BuildFlashNvmRequest(HomePlugProtocol* pthis, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bRaw)
@@ -1250,8 +1230,7 @@ internal partial class Module1 {
         *((sbyte*)((byte*)requestPtr1 + 20)) = 3;
         if (bRaw)
         {
-            byte* numPtr2 = ((byte*)Module1.NewArray(*((ushort*)((byte*)pthis + 1536))));
-            *((int*)((byte*)pthis + 1556)) = (int)numPtr2;
+            *((int*)((byte*)pthis + 1556)) = (int)Module1.NewArray(*((ushort*)((byte*)pthis + 1536)));
             Module1.memcpy((void*)*((int*)((byte*)pthis + 1556)), (void*)*((int*)((byte*)pthis + 1544)), *((ushort*)((byte*)pthis + 1536)));
             Module1.raw_flash_size = *((ushort*)((byte*)pthis + 1536));
         }
@@ -1267,17 +1246,14 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool WaitForResponse(HomePlugProtocol* pthis)
     {
-        bool flag1;
         message* messagePtr1 = (message*)(*((int*)((byte*)pthis + 1532)));
         if (!Module1.ReceiveMessage(pthis, messagePtr1, 40961))
         {
-            Module1.FreeProtocolBuffer(((AbstractProtocol*)pthis));
-            flag1 = false;
-            return flag1;
+            Module1.FreeProtocolBuffer((AbstractProtocol*)pthis);
+            return false;
         }
-        Module1.FreeProtocolBuffer(((AbstractProtocol*)pthis));
-        flag1 = true;
-        return flag1;
+        Module1.FreeProtocolBuffer((AbstractProtocol*)pthis);
+        return true;
     }
 
     internal static unsafe void BuildStatusRequest(HomePlugProtocol* pthis)
@@ -1470,8 +1446,7 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool TryWritePib(HomePlugProtocol* pthis, uint length, uint offset)
     {
-        bool flag1 = Module1.ExchangePib(pthis, length, offset);
-        return flag1;
+        return Module1.ExchangePib(pthis, length, offset);
     }
 
     internal static unsafe void BuildFlashPibRequest(HomePlugProtocol* pthis, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bRaw)
@@ -1483,8 +1458,7 @@ internal partial class Module1 {
         *((sbyte*)((byte*)requestPtr1 + 20)) = 2;
         if (bRaw)
         {
-            byte* numPtr2 = ((byte*)Module1.NewArray(*((ushort*)((byte*)pthis + 1536))));
-            *((int*)((byte*)pthis + 1556)) = (int)numPtr2;
+            *((int*)((byte*)pthis + 1556)) = (int)Module1.NewArray(*((ushort*)((byte*)pthis + 1536)));
             Module1.memcpy((void*)*((int*)((byte*)pthis + 1556)), (void*)*((int*)((byte*)pthis + 1544)), *((ushort*)((byte*)pthis + 1536)));
             Module1.raw_flash_size = *((ushort*)((byte*)pthis + 1536));
         }
@@ -1492,56 +1466,44 @@ internal partial class Module1 {
 
     internal static unsafe void FillRandomBytes(void* vdst, uint len)
     {
-        byte* numPtr1 = ((byte*)vdst);
-        while (true)
+        byte* dst = (byte*)vdst;
+        while (len-- != 0)
         {
-            uint num1 = len;
-            len = num1 - 1;
-            if (num1 == 0)
-            {
-                break;
-            }
-            numPtr1[0] = ((byte)Module1.rand());
-
-            numPtr1 = numPtr1 + 1;
+            dst[0] = (byte)Module1.rand();
+            dst = dst + 1;
         }
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool TryGetErrorCode(HomePlugProtocol* pthis, int* errorcode)
     {
-        bool flag1 = Module1.ReadErrorCode(pthis, errorcode);
-        return flag1;
+        return Module1.ReadErrorCode(pthis, errorcode);
     }
 
     internal static unsafe void UpdatePibChecksum(void* buffer, uint length)
     {
-        header_pib* header_pibPtr1 = ((header_pib*)buffer);
-        *((int*)(((byte*)header_pibPtr1) + 8)) = 0;
-        uint num1 = Module1.checksum_32(buffer, length, 0);
-        *((int*)(((byte*)header_pibPtr1) + 8)) = (int)num1;
+        header_pib* header_pibPtr1 = (header_pib*)buffer;
+        *((int*)((byte*)header_pibPtr1 + 8)) = 0;
+        *((int*)((byte*)header_pibPtr1 + 8)) = (int)Module1.checksum_32(buffer, length, 0);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ConfirmEmessage(HomePlugProtocol* pthis)
     {
-        bool flag1;
         emessage* emessagePtr1 = (emessage*)(*((int*)((byte*)pthis + 1532)));
         if (!Module1.IsEmessageOfType(emessagePtr1, 41033))
         {
-            Module1.FreeProtocolBuffer(((AbstractProtocol*)pthis));
-            flag1 = false;
-            return flag1;
+            Module1.FreeProtocolBuffer((AbstractProtocol*)pthis);
+            return false;
         }
-        Module1.FreeProtocolBuffer(((AbstractProtocol*)pthis));
-        flag1 = true;
-        return flag1;
+        Module1.FreeProtocolBuffer((AbstractProtocol*)pthis);
+        return true;
     }
 
     internal static unsafe void RestoreTempMessage(HomePlugProtocol* pthis)
     {
-        Module1.memcpy((void*)*((int*)((byte*)pthis + 1544)), (void*)Module1.tempMessage, 0x5f8);
-        Module1.delete(((void*)Module1.tempMessage));
+        Module1.memcpy((void*)*((int*)((byte*)pthis + 1544)), Module1.tempMessage, 0x5f8);
+        Module1.delete(Module1.tempMessage);
         Module1.tempMessage = null;
     }
 
@@ -1558,15 +1520,13 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool HasRawBuffer(HomePlugProtocol* pthis)
     {
-        bool flag1 = *((byte*)pthis + 1540) != 0;
-        return flag1;
+        return *((byte*)pthis + 1540) != 0;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsProtocolReady(HomePlugProtocol* pthis)
     {
-        bool flag1 = true;
-        return flag1;
+        return true;
     }
 
     internal static unsafe void BuildResetPibRequest(HomePlugProtocol* pthis)
@@ -1579,30 +1539,27 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ReadBridgeInfo(HomePlugProtocol* pthis, stationGUI* stationGUI)
     {
-        int num2;
+        int index;
         vs_bridge_info* vs_bridge_infoPtr1;
-        short num1;
-        bool flag1;
+        short count;
         messageconfigsecurity* messageconfigsecurityPtr1 = (messageconfigsecurity*)(*((int*)((byte*)pthis + 1532)));
         if (!Module1.ReceiveConfigMessage(pthis, messageconfigsecurityPtr1, 24609))
         {
-            Module1.FreeProtocolBuffer(((AbstractProtocol*)pthis));
-            flag1 = false;
-            return flag1;
+            Module1.FreeProtocolBuffer((AbstractProtocol*)pthis);
+            return false;
         }
-        vs_bridge_infoPtr1 = ((vs_bridge_info*)(((byte*)messageconfigsecurityPtr1) + 17));
-        if (*(((byte*)vs_bridge_infoPtr1) + 4) > 0)
+        vs_bridge_infoPtr1 = (vs_bridge_info*)((byte*)messageconfigsecurityPtr1 + 17);
+        if (*((byte*)vs_bridge_infoPtr1 + 4) > 0)
         {
-            num1 = *(((byte*)vs_bridge_infoPtr1) + 4);
-            *((int*)((byte*)stationGUI + 104)) = num1;
-            for (num2 = 0; (num2 < num1) && (num2 < 4); num2 = num2 + 1)
+            count = *((byte*)vs_bridge_infoPtr1 + 4);
+            *((int*)((byte*)stationGUI + 104)) = count;
+            for (index = 0; (index < count) && (index < 4); index = index + 1)
             {
-                Module1.hexdecode((((byte*)vs_bridge_infoPtr1) + 5 + num2 * 6), 6, ((sbyte*)((byte*)stationGUI + 24 + num2 * 18)), 0x12);
+                Module1.hexdecode((byte*)vs_bridge_infoPtr1 + 5 + index * 6, 6, (sbyte*)((byte*)stationGUI + 24 + index * 18), 0x12);
             }
         }
-        Module1.FreeProtocolBuffer(((AbstractProtocol*)pthis));
-        flag1 = true;
-        return flag1;
+        Module1.FreeProtocolBuffer((AbstractProtocol*)pthis);
+        return true;
     }
 
     internal static unsafe void SHA256Write(Sha256State* sha256, byte* buffer, uint length)
