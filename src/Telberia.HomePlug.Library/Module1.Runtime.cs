@@ -10,7 +10,7 @@ internal partial class Module1
     internal static bool NativeStartedByModule;
     internal static bool ShutdownRequested;
     internal static int DomainCount;
-    internal static unsafe Standard._Fac_node* _Fac_head;
+    internal static unsafe std._Fac_node* _Fac_head;
     internal static unsafe delegate*<void>* __onexitbegin_m;
     internal static unsafe delegate*<void>* __onexitend_m;
     internal static uint __exit_list_size;
@@ -24,7 +24,7 @@ internal partial class Module1
     internal static void _app_exit_callback() { }
     internal static void _exit_callback() { }
     internal static unsafe int _atexit_m_appdomain(delegate*<void> pf) { return 0; }
-    internal static unsafe void ReleaseFacetNode(Standard._Fac_node* node) { }
+    internal static unsafe void ReleaseFacetNode(std._Fac_node* node) { }
     internal static unsafe void ReleaseNicData(NICData* data) { }
     internal static void StoreManagedHandle(object value) { lockObject = value; }
     internal static object GetLockObject() { return lockObject; }

@@ -2,7 +2,7 @@
 // through are laid out; the offsets themselves are written in the module's code.
 using System.Runtime.InteropServices;
 
-namespace Standard
+namespace std
 {
     internal class locale { internal struct facet { } }
     internal struct ScopedBuffer { }

@@ -101,27 +101,27 @@ internal partial class Module1 {
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.locale.facet* InitFacet(
-        Standard.locale.facet* p0);
+    public static extern unsafe std.locale.facet* InitFacet(
+        std.locale.facet* p0);
 
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.ScopedBuffer* ConstructScopedBuffer(
-        Standard.ScopedBuffer* p0, 
-        Standard.ScopedBuffer* p1);
+    public static extern unsafe std.ScopedBuffer* ConstructScopedBuffer(
+        std.ScopedBuffer* p0, 
+        std.ScopedBuffer* p1);
 
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     public static extern unsafe void DestroyScopedBuffer(
-      Standard.ScopedBuffer* p0);
+      std.ScopedBuffer* p0);
 
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     public static extern unsafe sbyte* GetScopedBufferText(
-        Standard.ScopedBuffer* p0);
+        std.ScopedBuffer* p0);
 
     [System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="??2@YAPAXI@Z", SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
@@ -156,15 +156,15 @@ internal partial class Module1 {
     [System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.exception* CopyException(
-        Standard.exception* p0, 
-        Standard.exception* p1);
+    public static extern unsafe std.exception* CopyException(
+        std.exception* p0, 
+        std.exception* p1);
 
     [System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     public static extern unsafe void DestroyException(
-      Standard.exception* p0);
+      std.exception* p0);
 
     [System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
@@ -211,22 +211,22 @@ internal partial class Module1 {
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.ScopedBuffer* AssignScopedBuffer(
-        Standard.ScopedBuffer* p0, 
+    public static extern unsafe std.ScopedBuffer* AssignScopedBuffer(
+        std.ScopedBuffer* p0, 
         sbyte* p1);
 
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.RecordHandle* AssignRecordHandle(
-        Standard.RecordHandle* p0, 
-        Standard.RecordHandle* p1);
+    public static extern unsafe std.RecordHandle* AssignRecordHandle(
+        std.RecordHandle* p0, 
+        std.RecordHandle* p1);
 
     [System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
     public static extern unsafe sbyte* GetExceptionWhat(
-        Standard.exception* p0);
+        std.exception* p0);
 
     [System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
@@ -263,22 +263,22 @@ internal partial class Module1 {
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.ScopedBuffer* ConstructScopedBuffer(
-        Standard.ScopedBuffer* p0);
+    public static extern unsafe std.ScopedBuffer* ConstructScopedBuffer(
+        std.ScopedBuffer* p0);
 
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.ScopedBuffer* ConstructScopedBuffer(
-        Standard.ScopedBuffer* p0, 
+    public static extern unsafe std.ScopedBuffer* ConstructScopedBuffer(
+        std.ScopedBuffer* p0, 
         sbyte* p1);
 
     [System.Runtime.InteropServices.DllImport("msvcp100", CallingConvention=System.Runtime.InteropServices.CallingConvention.ThisCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity()]
-    public static extern unsafe Standard.ScopedBuffer* AssignScopedBuffer(
-        Standard.ScopedBuffer* p0, 
-        Standard.ScopedBuffer* p1);
+    public static extern unsafe std.ScopedBuffer* AssignScopedBuffer(
+        std.ScopedBuffer* p0, 
+        std.ScopedBuffer* p1);
 
     [System.Runtime.InteropServices.DllImport("kernel32", CallingConvention=System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError=true)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
@@ -754,19 +754,19 @@ internal partial class Module1 {
     }
 
     [System.Runtime.CompilerServices.SpecialName()]
-    internal static unsafe Standard._Container_base_aux* AssignContainerBase(Standard._Container_base_aux* p, Standard._Container_base_aux* other)
+    internal static unsafe std._Container_base_aux* AssignContainerBase(std._Container_base_aux* p, std._Container_base_aux* other)
     {
         return p;
     }
 
-    internal static unsafe sbyte* GetLogicErrorWhat(Standard.logic_error* p)
+    internal static unsafe sbyte* GetLogicErrorWhat(std.logic_error* p)
     {
-        return Module1.GetScopedBufferText((Standard.ScopedBuffer*)((byte*)p + 12));
+        return Module1.GetScopedBufferText((std.ScopedBuffer*)((byte*)p + 12));
     }
 
-    internal static unsafe sbyte* GetRuntimeErrorWhat(Standard.runtime_error* p)
+    internal static unsafe sbyte* GetRuntimeErrorWhat(std.runtime_error* p)
     {
-        return Module1.GetScopedBufferText((Standard.ScopedBuffer*)((byte*)p + 12));
+        return Module1.GetScopedBufferText((std.ScopedBuffer*)((byte*)p + 12));
     }
 
     internal static unsafe void _AtModuleExit_m(delegate*<void> pf)
@@ -777,7 +777,7 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe Standard._Fac_node* InitFacetNode(Standard._Fac_node* pf, Standard._Fac_node* next, Standard.locale.facet* a)
+    internal static unsafe std._Fac_node* InitFacetNode(std._Fac_node* pf, std._Fac_node* next, std.locale.facet* a)
     {
         *((int*)pf) = (int)next;
         *((int*)((byte*)pf + 4)) = (int)a;
@@ -786,7 +786,7 @@ internal partial class Module1 {
 
     internal static unsafe void _Fac_tidy_m()
     {
-        Standard._Fac_node* node1;
+        std._Fac_node* node1;
         int num1 = 0;
         bool flag1 = false;
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
@@ -804,7 +804,7 @@ internal partial class Module1 {
             while ((Module1._Fac_head != null))
             {
                 node1 = Module1._Fac_head;
-                Module1._Fac_head = (Standard._Fac_node*)(*((int*)Module1._Fac_head));
+                Module1._Fac_head = (std._Fac_node*)(*((int*)Module1._Fac_head));
                 Module1.DestroyFacetNode(node1, 1);
             }
         }
@@ -817,7 +817,7 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe void* DestroyFacetNode(Standard._Fac_node* pthis, uint flags)
+    internal static unsafe void* DestroyFacetNode(std._Fac_node* pthis, uint flags)
     {
         Module1.ReleaseFacetNode(pthis);
         if ((flags & 1) != 0)
@@ -827,15 +827,15 @@ internal partial class Module1 {
         return pthis;
     }
 
-    internal static unsafe void RegisterFacet(Standard.locale.facet* _Facptr)
+    internal static unsafe void RegisterFacet(std.locale.facet* _Facptr)
     {
         if (Module1._Fac_head == null)
         {
             Module1._AtModuleExit_m(&Module1._Fac_tidy_m);
         }
-        Standard._Fac_node* node1 = ((Standard._Fac_node*)Module1.@new(8));
+        std._Fac_node* node1 = ((std._Fac_node*)Module1.@new(8));
         bool constructed = false;
-        Standard._Fac_node* node2;
+        std._Fac_node* node2;
         try
         {
             if (node1 != null)
@@ -861,7 +861,7 @@ internal partial class Module1 {
     }
 
     [System.Runtime.CompilerServices.SpecialName()]
-    internal static unsafe Standard.BufferSlot* AssignAllocatorBase(Standard.BufferSlot* uptr, Standard.BufferSlot* other)
+    internal static unsafe std.BufferSlot* AssignAllocatorBase(std.BufferSlot* uptr, std.BufferSlot* other)
     {
         return uptr;
     }
@@ -1133,13 +1133,13 @@ internal partial class Module1 {
 
     internal static unsafe hpavkey_local* InitHpavKey(hpavkey_local* pthis)
     {
-        Module1.ConstructScopedBuffer((Standard.ScopedBuffer*)pthis);
+        Module1.ConstructScopedBuffer((std.ScopedBuffer*)pthis);
         return pthis;
     }
 
     internal static unsafe void DestroyHpavKey(hpavkey_local* pthis)
     {
-        Module1.DestroyScopedBuffer((Standard.ScopedBuffer*)pthis);
+        Module1.DestroyScopedBuffer((std.ScopedBuffer*)pthis);
     }
 
     internal static unsafe sbyte* strstr(sbyte* _Str, sbyte* _SubStr)
