@@ -65,7 +65,6 @@ namespace Telberia.HomePlug.Device.Manager
 
 
             Culture.Message.Culture = new System.Globalization.CultureInfo(culture); 
-            Infralution.Localization.Wpf.CultureManager.UICulture = System.Threading.Thread.CurrentThread.CurrentCulture;
 			Infralution.Localization.Wpf.CultureManager.UICulture = new System.Globalization.CultureInfo(culture);
 			
 		}

@@ -492,7 +492,7 @@ namespace Telberia.HomePlug.Library
                 info.stations = new StationGUINet[info.stationCount];
                 for (int i = 0; i < info.stationCount; i++)
                 {
-                    stationGUI* station = (stationGUI*)((byte*)networks + 4 + i * 108);
+                    stationGUI* station = (stationGUI*)((byte*)networks + 4 + i * sizeof(stationGUI));
                     byte[] address = new byte[6];
                     fixed (byte* data = address)
                     {
