@@ -1302,7 +1302,7 @@ internal partial class Module1 {
         stationGUI* stationGUIPtr1;
         station* stationPtr1;
         network* networkPtr1;
-        short num1;
+        short count;
         networks* networksPtr1;
         message* messagePtr1 = (message*)(*((int*)((byte*)pthis + 1532)));
         if (!Module1.ReceiveMessage(pthis, messagePtr1, 41017))
@@ -1317,7 +1317,7 @@ internal partial class Module1 {
         {
             stationPtr1 = (station*)((byte*)networkPtr1 + 18);
             stationGUIPtr1 = (stationGUI*)((byte*)networksGUI + 4);
-            num1 = 0;
+            count = 0;
             while (true)
             {
                 byte remaining = *(((byte*)networkPtr1) + 17);
@@ -1326,8 +1326,8 @@ internal partial class Module1 {
                 {
                     break;
                 }
-                short index = num1;
-                num1 = (short)(num1 + 1);
+                short index = count;
+                count = (short)(count + 1);
                 if (index >= 30)
                 {
                     break;
@@ -1352,7 +1352,7 @@ internal partial class Module1 {
         stationGUI* stationGUIPtr1;
         stationAR7400* stationAR7400Ptr1;
         networkAR7400* networkAR7400Ptr1;
-        short num1;
+        short count;
         networksAR7400* networksAR7400Ptr1;
         vs_nw_info_confirm* vs_nw_info_confirmPtr1;
         messagefragment* messagefragmentPtr1 = (messagefragment*)(*((int*)((byte*)pthis + 1532)));
@@ -1369,7 +1369,7 @@ internal partial class Module1 {
         {
             stationAR7400Ptr1 = (stationAR7400*)((byte*)networkAR7400Ptr1 + 32);
             stationGUIPtr1 = (stationGUI*)((byte*)networksGUI + 4);
-            num1 = 0;
+            count = 0;
             while (true)
             {
                 byte remaining = *(((byte*)networkAR7400Ptr1) + 26);
@@ -1378,8 +1378,8 @@ internal partial class Module1 {
                 {
                     break;
                 }
-                short index = num1;
-                num1 = (short)(num1 + 1);
+                short index = count;
+                count = (short)(count + 1);
                 if (index >= 30)
                 {
                     break;
@@ -1418,14 +1418,14 @@ internal partial class Module1 {
         *((int*)((byte*)QosGUI + 8)) = ((byte*)qoSPtr1)[2];
         *((int*)((byte*)QosGUI + 32)) = ((byte*)qoSPtr1)[20];
         *((int*)((byte*)QosGUI + 36)) = ((byte*)qoSPtr1)[21];
-        for (int num3 = 0; num3 < 4; num3++)
+        for (int i = 0; i < 4; i++)
         {
-            *((int*)((byte*)QosGUI + 16 + num3 * 4)) = *((int*)((byte*)qoSPtr1 + 4 + num3 * 4));
+            *((int*)((byte*)QosGUI + 16 + i * 4)) = *((int*)((byte*)qoSPtr1 + 4 + i * 4));
         }
-        for (int num4 = 0; num4 < 8; num4++)
+        for (int i = 0; i < 8; i++)
         {
-            *((int*)((byte*)QosGUI + 40 + num4 * 4)) = (*((ushort*)((byte*)qoSPtr1 + 24)) >> (num4 * 2)) & 3;
-            *((int*)((byte*)QosGUI + 72 + num4 * 4)) = (*((ushort*)((byte*)qoSPtr1 + 26)) >> (num4 * 2)) & 3;
+            *((int*)((byte*)QosGUI + 40 + i * 4)) = (*((ushort*)((byte*)qoSPtr1 + 24)) >> (i * 2)) & 3;
+            *((int*)((byte*)QosGUI + 72 + i * 4)) = (*((ushort*)((byte*)qoSPtr1 + 26)) >> (i * 2)) & 3;
         }
     }
 
@@ -1564,23 +1564,23 @@ internal partial class Module1 {
 
     internal static unsafe void SHA256Write(Sha256State* sha256, byte* buffer, uint length)
     {
-        uint num1;
+        uint left;
         if (length > 0)
         {
-            num1 = (uint)(*((int*)sha256) & 0x3F);
-            uint num2 = 0x40 - num1;
+            left = (uint)(*((int*)sha256) & 0x3F);
+            uint fill = 0x40 - left;
             *((int*)sha256) = *((int*)sha256) + (int)length;
             if ((uint)(*((int*)sha256)) < length)
             {
                 *((int*)((byte*)sha256 + 4)) = *((int*)((byte*)sha256 + 4)) + 1;
             }
-            if ((num1 != 0) && (length >= num2))
+            if ((left != 0) && (length >= fill))
             {
-                Module1.memcpy((((byte*)sha256) + 0x28 + num1), buffer, ((ushort)num2));
+                Module1.memcpy((((byte*)sha256) + 0x28 + left), buffer, fill);
                 Module1.SHA256Block(sha256, (((byte*)sha256) + 40));
-                length = length - num2;
-                buffer = buffer + num2;
-                num1 = 0;
+                length = length - fill;
+                buffer = buffer + fill;
+                left = 0;
             }
             while (length >= 0x40)
             {
@@ -1590,7 +1590,7 @@ internal partial class Module1 {
             }
             if (length != 0)
             {
-                Module1.memcpy((((byte*)sha256) + 0x28 + num1), buffer, ((ushort)length));
+                Module1.memcpy((((byte*)sha256) + 0x28 + left), buffer, length);
             }
         }
     }
