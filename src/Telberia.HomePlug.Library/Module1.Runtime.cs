@@ -1,4 +1,4 @@
-// The C++/CLI runtime's module plumbing that interop.cs refers to. No job runs through it:
+// The C++/CLI runtime's module plumbing that interop.cs refers to. None of the program's work runs through it:
 // the managed module needs no native start-up, so the state stays that of a loaded module.
 internal partial class Module1
 {
